@@ -9,9 +9,9 @@ public static class ArchiveEngine{
   // The unique suffix keeps concurrent or leftover partial files from colliding with each other.
   string temp=destination+"."+Guid.NewGuid().ToString("N")+".partial";
   try{
-   using var source1=new FileStream(mp3,FileMode.Open,FileAccess.Read,FileShare.Read);
-   using var source2=new FileStream(cdg,FileMode.Open,FileAccess.Read,FileShare.Read);
-   (string Path,FileStream Stream)[] sources=[(mp3,source1),(cdg,source2)];
+   using var mp3Source=new FileStream(mp3,FileMode.Open,FileAccess.Read,FileShare.Read);
+   using var cdgSource=new FileStream(cdg,FileMode.Open,FileAccess.Read,FileShare.Read);
+   (string Path,FileStream Stream)[] sources=[(mp3,mp3Source),(cdg,cdgSource)];
    // Each source is hashed first and then rewound, so the copy reads the whole file. Entry names
    // are bare file names.
    var hashes=new List<byte[]>(); using(var zip=System.IO.Compression.ZipFile.Open(temp,System.IO.Compression.ZipArchiveMode.Create))foreach(var s in sources){token.ThrowIfCancellationRequested();hashes.Add(SHA256.HashData(s.Stream));s.Stream.Position=0;using var output=zip.CreateEntry(Path.GetFileName(s.Path),System.IO.Compression.CompressionLevel.Optimal).Open();Copy(s.Stream,output,token);}
