@@ -10,8 +10,8 @@ public class MainForm:Form{
  public MainForm(string? folder){this.folder=folder;Text="CDG Zipper Pro by Welsabex v0.2";ClientSize=new(540,180);
   var mp3=Field("MP3",0,new OpenFileDialog{Filter="MP3 files|*.mp3|All files|*.*"});var cdg=Field("CDG",1,new OpenFileDialog{Filter="CDG files|*.cdg|All files|*.*"});var zip=Field("ZIP",2,new SaveFileDialog{Filter="ZIP files|*.zip",OverwritePrompt=false});
   var create=new Button{Name="create",Text="Create ZIP",Location=new(60,100),Width=100};var stop=new Button{Name="cancel",Text="Cancel",Location=new(170,100),Width=100};
-  create.Click+=async(_,_)=>{create.Enabled=false;cancel=new();string m=mp3.Text,c=cdg.Text,z=zip.Text;status.Text="Creating "+z+"...";
-   try{long size=await Task.Run(()=>ArchiveEngine.Create(m,c,z,cancel.Token));status.Text="Created "+z+": "+size+" bytes.";}catch(OperationCanceledException){status.Text="Cancelled.";}catch(Exception e){status.Text=e.Message;}finally{create.Enabled=true;}};
+  create.Click+=async(_,_)=>{create.Enabled=false;cancel=new();string mp3Path=mp3.Text,cdgPath=cdg.Text,zipPath=zip.Text;status.Text="Creating "+zipPath+"...";
+   try{long size=await Task.Run(()=>ArchiveEngine.Create(mp3Path,cdgPath,zipPath,cancel.Token));status.Text="Created "+zipPath+": "+size+" bytes.";}catch(OperationCanceledException){status.Text="Cancelled.";}catch(Exception e){status.Text=e.Message;}finally{create.Enabled=true;}};
   stop.Click+=(_,_)=>cancel?.Cancel();Controls.AddRange([create,stop,status]);}
  /// <summary>Adds a labelled text field in the given row whose button fills it from the dialog.</summary>
  TextBox Field(string name,int row,FileDialog dialog){var box=new TextBox{Name=name.ToLowerInvariant(),Location=new(60,12+row*30),Width=380};var browse=new Button{Text="Browse...",Location=new(445,10+row*30),Width=85};
